@@ -6,6 +6,7 @@ using Google.Apis.Auth.OAuth2;
 using Google.Apis.Services;
 using Google.Apis.Translate.v2;
 using Google.Apis.Translate.v2.Data;
+using TranslationsResource = Google.Apis.Translate.v2.TranslationsResource;
 using Google.Apis.Util;
 using System;
 using System.Collections;
