@@ -8,7 +8,7 @@ namespace Norrovia.Example
 {
     public static class Program
     {
-        public static int Main(string[] args)
+        public static void Main(string[] args)
         {
             var provider = new GoogleCloudTranslationProvider { AuthorizationMode = args[0] };
             if (args[0] == "api-key")
@@ -22,7 +22,6 @@ namespace Norrovia.Example
 
             var result = provider.Translate(new CultureInfo(args[2]), new CultureInfo(args[3]), args[4] == "html", args.Skip(5));
             Console.WriteLine(result.Succeeded ? string.Join(Environment.NewLine, result.Value) : "Failed: " + result.Message);
-            return result.Succeeded ? 0 : 1;
         }
     }
 }
