@@ -41,33 +41,33 @@ namespace Norrovia.Translations.GoogleCloudTranslate
         public string ApiKey { get; set; }
         public Hashtable GetOptions(string dropdownName)
         {
-            Hashtable hashtable = new Hashtable();
+            Hashtable options = new Hashtable();
             if (dropdownName == "AuthorizationMode")
             {
-                hashtable.Add(AuthenticationModeServiceAccount, "Service account");
-                hashtable.Add(AuthenticationModeApiKey, "API key");
+                options.Add(AuthenticationModeServiceAccount, "Service account");
+                options.Add(AuthenticationModeApiKey, "API key");
             }
 
-            return hashtable;
+            return options;
         }
 
         public List<string> GetParametersToHide(string dropdownName, string optionKey)
         {
-            List<string> list = new List<string>();
+            List<string> parametersToHide = new List<string>();
             if (dropdownName == "AuthorizationMode")
             {
                 switch (optionKey)
                 {
                     case AuthenticationModeServiceAccount:
-                        list.Add("ApiKey");
+                        parametersToHide.Add("ApiKey");
                         break;
                     case AuthenticationModeApiKey:
-                        list.Add("ServiceAccountJsonFile");
+                        parametersToHide.Add("ServiceAccountJsonFile");
                         break;
                 }
             }
 
-            return list;
+            return parametersToHide;
         }
 
         public List<string> GetSectionsToHide(string dropdownName, string optionKey) => new List<string>();
